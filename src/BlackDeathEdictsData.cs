@@ -9,7 +9,7 @@ using Mafi.Core.Prototypes;
 using Mafi.Core.Simulation;
 using Mafi.Localization;
 using Mafi.Serialization;
-using Mafi.Core.IdsCore;
+using static Mafi.Core.IdsCore;
 using Mafi.Core.Mods;
 using BlackDeathMod;
 namespace BlackDeathMod
