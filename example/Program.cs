@@ -106,16 +106,16 @@ foreach (Edict edict in edicts)
         Console.WriteLine($"Edict {edict.Prototype.Id}: off at the new month: {reason}");
 var properties = typeof(IdsCore.PropertyIds).GetFields().Select(f => (PropertyId<Percent>)f.GetValue(null)).ToList();
 List<PropertyId<Percent>> changed = properties.Where(p => propsDb.GetProperty(p).Value != 100.Percent()).ToList();
-void PrintProperties(string title)
+void PrintProperties(string title, PropsDb props)
 {
     Console.WriteLine(title);
     foreach (PropertyId<Percent> property in changed)
-        Console.WriteLine($"  {property}: {propsDb.GetProperty(property).Value}");
+        Console.WriteLine($"  {property}: {props.GetProperty(property).Value}");
 }
 if (edicts.Count > 0)
-    PrintProperties("Properties with the edicts on:");
+    PrintProperties("Properties with the edicts on:", propsDb);
 
-// The game saves the month and loads it back.
+// The game saves the month and loads it back into a new game, whose properties start at 100%.
 var stream = new MemoryStream();
 var writer = new BlobWriter(stream);
 BlackDeathConfig.Serialize(new BlackDeathConfig(), writer);
@@ -123,7 +123,8 @@ triggers.ForEach(writer.WriteGeneric);
 edicts.ForEach(writer.WriteGeneric);
 writer.FinishSerialization();
 stream.Position = 0;
-var reader = new BlobReader(stream, db);
+var loadedPropsDb = new PropsDb();
+var reader = new BlobReader(stream, db, new DependencyResolver(loadedPropsDb));
 BlackDeathConfig config = BlackDeathConfig.Deserialize(reader);
 List<IDiseaseTrigger> loadedTriggers = triggers.Select(_ => reader.ReadGenericAs<IDiseaseTrigger>()).ToList();
 List<Edict> loadedEdicts = edicts.Select(_ => reader.ReadGenericAs<Edict>()).ToList();
@@ -136,8 +137,9 @@ foreach (Edict edict in loadedEdicts)
 
 if (edicts.Count > 0)
 {
-    edicts.ForEach(e => e.Deactivate());
-    PrintProperties("Properties with the edicts off:");
+    PrintProperties("Loaded properties with the edicts on:", loadedPropsDb);
+    loadedEdicts.ForEach(e => e.Deactivate());
+    PrintProperties("Loaded properties with the edicts off:", loadedPropsDb);
 }
 mod.Dispose();
 return 0;

@@ -135,8 +135,8 @@ public class LimitMovementEdict : Edict
     }
 
     /// <summary>
-    /// No fields of this class are saved. m_modifiers is rebuilt by the constructor, so stored data
-    /// has nothing to carry for it.
+    /// No fields of this class are saved. m_modifiers is rebuilt by the constructor and on load, so
+    /// stored data has nothing to carry for it.
     /// </summary>
     protected override void SerializeData(BlobWriter writer)
     {
@@ -156,12 +156,20 @@ public class LimitMovementEdict : Edict
     }
 
     /// <summary>
-    /// This must read exactly what SerializeData writes. Both call only the base, so adding a field
-    /// means changing both in the same order.
+    /// This must read exactly what SerializeData writes. Both save only the base state, so adding a
+    /// field means changing both in the same order.
     /// </summary>
     protected override void DeserializeData(BlobReader reader)
     {
         base.DeserializeData(reader);
+        // Loading skips the constructor, so the PropsDb comes from the loaded game and the modifiers
+        // are built again. An edict saved while on puts them back on the loaded game's properties.
+        reader.SetField(this, "m_propsDb", reader.Resolver.Resolve<PropsDb>());
+        InitializeModifiers();
+        if (IsActive)
+        {
+            OnActiveChanged(true);
+        }
     }
 }
 
@@ -188,8 +196,8 @@ public class UnityEffortEdict : Edict
     {
         var modifiers = new List<KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>>();
 
-        var wc = m_propsDb.GetProperty<Percent>(PropertyIds.DroneProductionMultiplier);
-        // This is a +30% delta on DroneProductionMultiplier. The null label is passed where the
+        var wc = m_propsDb.GetProperty<Percent>(PropertyIds.MaintenanceProductionMultiplier);
+        // This is a +30% delta on MaintenanceProductionMultiplier. The null label is passed where the
         // other edicts pass a text label.
         var wm = PropertyModifiers.Delta(30.Percent(), Prototype.Id.Value, null);
         modifiers.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(wc, wm));
@@ -264,6 +272,14 @@ public class UnityEffortEdict : Edict
     protected override void DeserializeData(BlobReader reader)
     {
         base.DeserializeData(reader);
+        // Loading skips the constructor, so the PropsDb comes from the loaded game and the modifiers
+        // are built again. An edict saved while on puts them back on the loaded game's properties.
+        reader.SetField(this, "m_propsDb", reader.Resolver.Resolve<PropsDb>());
+        InitializeModifiers();
+        if (IsActive)
+        {
+            OnActiveChanged(true);
+        }
     }
 }
 
@@ -373,6 +389,14 @@ public class SufficientSupplyEdict : Edict
     protected override void DeserializeData(BlobReader reader)
     {
         base.DeserializeData(reader);
+        // Loading skips the constructor, so the PropsDb comes from the loaded game and the modifiers
+        // are built again. An edict saved while on puts them back on the loaded game's properties.
+        reader.SetField(this, "m_propsDb", reader.Resolver.Resolve<PropsDb>());
+        InitializeModifiers();
+        if (IsActive)
+        {
+            OnActiveChanged(true);
+        }
     }
 }
 
@@ -476,6 +500,14 @@ public class UnifiedAllocationEdict : Edict
     protected override void DeserializeData(BlobReader reader)
     {
         base.DeserializeData(reader);
+        // Loading skips the constructor, so the PropsDb comes from the loaded game and the modifiers
+        // are built again. An edict saved while on puts them back on the loaded game's properties.
+        reader.SetField(this, "m_propsDb", reader.Resolver.Resolve<PropsDb>());
+        InitializeModifiers();
+        if (IsActive)
+        {
+            OnActiveChanged(true);
+        }
     }
 }
 
@@ -619,6 +651,14 @@ public class StrictPreventionEdict : Edict
     protected override void DeserializeData(BlobReader reader)
     {
         base.DeserializeData(reader);
+        // Loading skips the constructor, so the PropsDb comes from the loaded game and the modifiers
+        // are built again. An edict saved while on puts them back on the loaded game's properties.
+        reader.SetField(this, "m_propsDb", reader.Resolver.Resolve<PropsDb>());
+        InitializeModifiers();
+        if (IsActive)
+        {
+            OnActiveChanged(true);
+        }
     }
 }
 

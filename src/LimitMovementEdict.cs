@@ -133,6 +133,12 @@ namespace BlackDeathMod
     protected override void DeserializeData(BlobReader reader)
     {
       base.DeserializeData(reader);
+      // Loading skips the constructor, so the PropsDb comes from the loaded game and the modifiers
+      // are built again. An edict saved while on puts them back on the loaded game's properties.
+      reader.SetField<LimitMovementEdict>(this, "m_propsDb", (object) reader.Resolver.Resolve<PropsDb>());
+      this.InitializeModifiers();
+      if (this.IsActive)
+        this.OnActiveChanged(true);
     }
   }
 }

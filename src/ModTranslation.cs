@@ -141,11 +141,12 @@ internal static class ModTranslation
     }
 
     /// <summary>
-    /// Handles only \", \\, \n and \t; other escapes stay as written. Replacement runs in sequence,
-    /// so "\\n" in the file becomes a newline.
+    /// Handles only \", \\, \n and \t; other escapes stay as written. Each escape is read once, left
+    /// to right, so "\\n" in the file stays a backslash and an n.
     /// </summary>
     private static string Unescape(string s)
-        => s.Replace("\\\"", "\"").Replace("\\\\", "\\").Replace("\\n", "\n").Replace("\\t", "\t");
+        => System.Text.RegularExpressions.Regex.Replace(s, @"\\([""\\nt])",
+            m => m.Groups[1].Value == "n" ? "\n" : m.Groups[1].Value == "t" ? "\t" : m.Groups[1].Value);
 
     private static void AddRange(this System.Collections.Generic.Dictionary<string, string> dict,
         System.Collections.Generic.Dictionary<string, string> other)

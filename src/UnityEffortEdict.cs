@@ -21,8 +21,8 @@ namespace BlackDeathMod
   {
     private readonly PropsDb m_propsDb;
     /// <summary>
-    /// Built once, in the constructor. The same modifier instances are then added and removed, and
-    /// RemoveModifier needs the instance that was added.
+    /// Built in the constructor, and again on load. The same modifier instances are then added and
+    /// removed, and RemoveModifier needs the instance that was added.
     /// </summary>
     private ImmutableArray<KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>> m_modifiers;
 
@@ -120,6 +120,12 @@ namespace BlackDeathMod
     protected override void DeserializeData(BlobReader reader)
     {
       base.DeserializeData(reader);
+      // Loading skips the constructor, so the PropsDb comes from the loaded game and the modifiers
+      // are built again. An edict saved while on puts them back on the loaded game's properties.
+      reader.SetField<UnityEffortEdict>(this, "m_propsDb", (object) reader.Resolver.Resolve<PropsDb>());
+      this.InitializeModifiers();
+      if (this.IsActive)
+        this.OnActiveChanged(true);
     }
   }
 }

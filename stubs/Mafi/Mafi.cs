@@ -1,6 +1,7 @@
 // Stand-in for the game's API (namespace Mafi): only the members that the mod and the example call.
 using System;
 using System.Globalization;
+using System.Linq;
 
 namespace Mafi
 {
@@ -139,8 +140,17 @@ namespace Mafi
     {
     }
 
+    /// <summary>Hands out, by type, the game's objects that it was made with.</summary>
     public sealed class DependencyResolver
     {
+        private readonly object[] m_instances;
+
+        public DependencyResolver(params object[] instances)
+        {
+            m_instances = instances;
+        }
+
+        public T Resolve<T>() => m_instances.OfType<T>().First();
     }
 
     public enum RegistrationMode

@@ -20,7 +20,7 @@ namespace BlackDeathMod.Tests
 
         [Theory]
         [InlineData("LimitMovement", "RecipesEfficiencyMultiplier 85%, BaseHealthMultiplier 110%, DiseaseMortalityMultiplier 70%")]
-        [InlineData("UnityEffort", "DroneProductionMultiplier 130%")]
+        [InlineData("UnityEffort", "MaintenanceProductionMultiplier 130%")]
         [InlineData("SufficientSupply", "UnityProductionMultiplier 110%, FarmWaterConsumptionMultiplier 150%")]
         [InlineData("UnifiedAllocation", "TrucksCapacityMultiplier 115%")]
         [InlineData("StrictPrevention", "BaseHealthMultiplier 115%, DiseaseMortalityMultiplier 90%, FarmWaterConsumptionMultiplier 115%, "

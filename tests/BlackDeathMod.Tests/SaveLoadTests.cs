@@ -1,4 +1,6 @@
 using System.IO;
+using Mafi;
+using Mafi.Core;
 using Mafi.Core.Buildings.Settlements;
 using Mafi.Core.Population;
 using Mafi.Core.Population.Edicts;
@@ -28,7 +30,8 @@ namespace BlackDeathMod.Tests
             writer.WriteGeneric(edict);
             writer.FinishSerialization();
             stream.Position = 0;
-            var reader = new BlobReader(stream, db);
+            var loadedPropsDb = new PropsDb();
+            var reader = new BlobReader(stream, db, new DependencyResolver(loadedPropsDb));
             BlackDeathConfig config = BlackDeathConfig.Deserialize(reader);
             var loadedTrigger = reader.ReadGenericAs<IDiseaseTrigger>();
             var loadedEdict = reader.ReadGenericAs<Edict>();
@@ -38,6 +41,11 @@ namespace BlackDeathMod.Tests
             Assert.Same(covid, loadedTrigger.TryToTrigger(24, 1000).Value);
             Assert.False(loadedTrigger.TryToTrigger(11, 1000).HasValue);
             Assert.Equal((edict.GetType(), edict.Prototype, true), (loadedEdict.GetType(), loadedEdict.Prototype, loadedEdict.IsActive));
+            // The loaded edict works on the loaded game's properties, and comes off them.
+            IProperty<Percent> trucks = loadedPropsDb.GetProperty(IdsCore.PropertyIds.TrucksCapacityMultiplier);
+            Assert.Equal(115.Percent(), trucks.Value);
+            loadedEdict.Deactivate();
+            Assert.Equal(100.Percent(), trucks.Value);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Mafi.Core
             public static readonly PropertyId<Percent> RecipesEfficiencyMultiplier = new PropertyId<Percent>("RecipesEfficiencyMultiplier");
             public static readonly PropertyId<Percent> BaseHealthMultiplier = new PropertyId<Percent>("BaseHealthMultiplier");
             public static readonly PropertyId<Percent> DiseaseMortalityMultiplier = new PropertyId<Percent>("DiseaseMortalityMultiplier");
-            public static readonly PropertyId<Percent> DroneProductionMultiplier = new PropertyId<Percent>("DroneProductionMultiplier");
+            public static readonly PropertyId<Percent> MaintenanceProductionMultiplier = new PropertyId<Percent>("MaintenanceProductionMultiplier");
             public static readonly PropertyId<Percent> UnityProductionMultiplier = new PropertyId<Percent>("UnityProductionMultiplier");
             public static readonly PropertyId<Percent> FarmWaterConsumptionMultiplier = new PropertyId<Percent>("FarmWaterConsumptionMultiplier");
             public static readonly PropertyId<Percent> TrucksCapacityMultiplier = new PropertyId<Percent>("TrucksCapacityMultiplier");
