@@ -32,7 +32,7 @@ namespace BlackDeathMod
       foreach (Settlement settlement in this._settlementsManager.Settlements)
       {
         // 垃圾量超过当前人口垃圾上限的30%
-        bool trashedMachenticall = settlement.LandfillInSettlement.Value > settlement.LandfillLimitForCurrentPopulation.ScaledBy(30.Percent()).Value;
+        bool tooMuchLandfill = settlement.LandfillInSettlement.Value > settlement.LandfillLimitForCurrentPopulation.ScaledBy(30.Percent()).Value;
         
         // 卫生条件太差（食物、水、医疗需求满足度过低）
         bool poorSanitation = false;
@@ -42,8 +42,8 @@ namespace BlackDeathMod
         if (foodNeed != null && foodNeed.PercentSatisfiedLastMonth < 50.Percent())
           poorSanitation = true;
         
-        PopNeed WaterNeed = settlement.AllNeeds.FirstOrDefault((Func<PopNeed, bool>) (need => need.Proto.Id == IdsCore.PopNeeds.WaterNeed));
-        if (!poorSanitation && WaterNeed != null && WaterNeed.PercentSatisfiedLastMonth < 50.Percent())
+        PopNeed waterNeed = settlement.AllNeeds.FirstOrDefault((Func<PopNeed, bool>) (need => need.Proto.Id == IdsCore.PopNeeds.WaterNeed));
+        if (!poorSanitation && waterNeed != null && waterNeed.PercentSatisfiedLastMonth < 50.Percent())
           poorSanitation = true;
         
         PopNeed healthNeed = settlement.AllNeeds.FirstOrDefault((Func<PopNeed, bool>) (need => need.Proto.Id == IdsCore.PopNeeds.HealthCareNeed));
@@ -52,7 +52,7 @@ namespace BlackDeathMod
           poorSanitation = true;
         
         // 满足任一条件就爆发疾病
-        if (trashedMachenticall || poorSanitation)
+        if (tooMuchLandfill || poorSanitation)
           return (DiseaseProto) this._diseaseProto;
       }
       return Option<DiseaseProto>.None;

@@ -196,11 +196,11 @@ public class UnityEffortEdict : Edict
     {
         var modifiers = new List<KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>>();
 
-        var wc = m_propsDb.GetProperty<Percent>(PropertyIds.MaintenanceProductionMultiplier);
+        var maintenanceProdProp = m_propsDb.GetProperty<Percent>(PropertyIds.MaintenanceProductionMultiplier);
         // This is a +30% delta on MaintenanceProductionMultiplier. The null label is passed where the
         // other edicts pass a text label.
-        var wm = PropertyModifiers.Delta(30.Percent(), Prototype.Id.Value, null);
-        modifiers.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(wc, wm));
+        var maintenanceProdMod = PropertyModifiers.Delta(30.Percent(), Prototype.Id.Value, null);
+        modifiers.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(maintenanceProdProp, maintenanceProdMod));
         m_modifiers = ImmutableArray.ToImmutableArray(modifiers);
     }
 
@@ -549,14 +549,14 @@ public class StrictPreventionEdict : Edict
         modifiers.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(diseaseProp, diseaseMod));
 
         // 食物消耗 +15%
-        var wasteProp = m_propsDb.GetProperty<Percent>(PropertyIds.FoodConsumptionMultiplier);
-        var wasteMod = PropertyModifiers.Delta(15.Percent(), Prototype.Id.Value, "FoodConsumption");
-        modifiers.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(wasteProp, wasteMod));
+        var foodProp = m_propsDb.GetProperty<Percent>(PropertyIds.FoodConsumptionMultiplier);
+        var foodMod = PropertyModifiers.Delta(15.Percent(), Prototype.Id.Value, "FoodConsumption");
+        modifiers.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(foodProp, foodMod));
         
         // 农场耗水 +15%
-        var waterMaintenanceProp = m_propsDb.GetProperty<Percent>(PropertyIds.FarmWaterConsumptionMultiplier);
-        var waterMaintenanceMod = PropertyModifiers.Delta(15.Percent(), Prototype.Id.Value, "FarmWaterConsumption");
-        modifiers.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(waterMaintenanceProp, waterMaintenanceMod));
+        var farmWaterProp = m_propsDb.GetProperty<Percent>(PropertyIds.FarmWaterConsumptionMultiplier);
+        var farmWaterMod = PropertyModifiers.Delta(15.Percent(), Prototype.Id.Value, "FarmWaterConsumption");
+        modifiers.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(farmWaterProp, farmWaterMod));
         
         // 维护消耗 +30%
         var maintenanceProp = m_propsDb.GetProperty<Percent>(PropertyIds.MaintenanceConsumptionMultiplier);

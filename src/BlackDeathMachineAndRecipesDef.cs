@@ -19,7 +19,7 @@ namespace BlackDeathMod
         {
             // The machine proto returned here is passed into every recipe below, so the machine
             // must be built and added before any recipe.
-            var machineID = registrator.MachineProtoBuilder.Start(
+            var medicalFactory = registrator.MachineProtoBuilder.Start(
                     "HSB医疗工厂", 
                     BlackDeathLIDs.Machines.MedicalFactory,
                     "name of a machine"
@@ -49,7 +49,7 @@ namespace BlackDeathMod
                 .Start(
                     "消毒液原液生产", 
                     BlackDeathLIDs.Recipes.DisinfectantBaseRecipe, 
-                    machineID
+                    medicalFactory
                 )
                 .AddInput(5, Ids.Products.Limestone)  // 石灰石
                 .AddInput(3, Ids.Products.Sulfur)     // 硫黄
@@ -63,7 +63,7 @@ namespace BlackDeathMod
                 .Start(
                     "生物蛋白基液生产", 
                     BlackDeathLIDs.Recipes.ProteinBaseRecipe, 
-                    machineID
+                    medicalFactory
                 )
                 .AddInput(4, Ids.Products.Soybean)    // 大豆
                 .AddInput(2, Ids.Products.Sugar)      // 糖
@@ -77,7 +77,7 @@ namespace BlackDeathMod
                 .Start(
                     "强效消毒液生产", 
                     BlackDeathLIDs.Recipes.StrongDisinfectantRecipe, 
-                    machineID
+                    medicalFactory
                 )
                 .AddInput(3, DisinfectantBaseProduct.DisinfectantBase)
                 .AddInput(2, Ids.Products.Disinfectant)
@@ -90,7 +90,7 @@ namespace BlackDeathMod
                 .Start(
                     "人体免疫白蛋白生产", 
                     BlackDeathLIDs.Recipes.AlbuminRecipe, 
-                    machineID
+                    medicalFactory
                 )
                 .AddInput(3, ProteinBaseProduct.ProteinBase)
                 .AddInput(2, DisinfectantBaseProduct.DisinfectantBase)
@@ -104,7 +104,7 @@ namespace BlackDeathMod
                 .Start(
                     "呼吸机生产", 
                     BlackDeathLIDs.Recipes.VentilatorRecipe, 
-                    machineID
+                    medicalFactory
                 )
                 .AddInput(3, Ids.Products.Plastic)
                 .AddInput(2, Ids.Products.Electronics)
@@ -118,7 +118,7 @@ namespace BlackDeathMod
                 .Start(
                     "口罩生产", 
                     BlackDeathLIDs.Recipes.MaskRecipe, 
-                    machineID
+                    medicalFactory
                 )
                 .AddInput(3, Ids.Products.Ethanol)
                 .AddInput(2, Ids.Products.Plastic)
@@ -132,7 +132,7 @@ namespace BlackDeathMod
                 .Start(
                     "COVD疫苗生产", 
                     BlackDeathLIDs.Recipes.CovidVaccineRecipe, 
-                    machineID
+                    medicalFactory
                 )
                 .AddInput(3, ProteinBaseProduct.ProteinBase)
                 .AddInput(2, StrongDisinfectantProduct.StrongDisinfectant)

@@ -46,9 +46,9 @@ namespace BlackDeathMod
       
       // 基础健康提升10%
       IProperty<Percent> healthMultiplier = this.m_propsDb.GetProperty<Percent>(IdsCore.PropertyIds.BaseHealthMultiplier);
-      // Despite its name, this delta is positive: +10 points on base health.
-      PropertyModifier<Percent> healthReduction = PropertyModifiers.Delta(10.Percent(), this.Prototype.Id.Value, "DiseaseControl");
-      list.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(healthMultiplier, healthReduction));
+      // This delta is positive: +10 points on base health.
+      PropertyModifier<Percent> healthIncrease = PropertyModifiers.Delta(10.Percent(), this.Prototype.Id.Value, "DiseaseControl");
+      list.Add(new KeyValuePair<IProperty<Percent>, PropertyModifier<Percent>>(healthMultiplier, healthIncrease));
       
       // 降低疾病死亡率30%
       IProperty<Percent> diseaseMortalityMultiplier = this.m_propsDb.GetProperty<Percent>(IdsCore.PropertyIds.DiseaseMortalityMultiplier);

@@ -97,10 +97,10 @@ internal static class ModTranslation
     /// <summary>获取格式化的翻译字符串</summary>
     public static string GetFmt(string template, params object[] args)
     {
-        string chinese = Get(template);
+        string translated = Get(template);
         // If the translated template has bad placeholders, the English template is formatted
         // instead; a fault in the English template still throws.
-        try { return string.Format(chinese, args); }
+        try { return string.Format(translated, args); }
         catch { return string.Format(template, args); }
     }
 
