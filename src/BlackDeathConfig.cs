@@ -20,12 +20,11 @@ namespace BlackDeathMod
     {
       if (!writer.TryStartClassSerialization<BlackDeathConfig>(value))
         return;
-      writer.EnqueueDataSerialization((object) value, SerializeData);
+      writer.EnqueueDataSerialization(value, SerializeData);
     }
 
     private static void SerializeData(object obj, BlobWriter writer)
     {
-      BlackDeathConfig blackDeathConfig = (BlackDeathConfig) obj;
       // Only the save version is written, so DeserializeData must read exactly one int back.
       writer.WriteInt(CURRENT_SAVE_VERSION);
     }
@@ -34,14 +33,13 @@ namespace BlackDeathMod
     {
       BlackDeathConfig r;
       if (reader.TryStartClassDeserialization<BlackDeathConfig>(out r))
-        reader.EnqueueDataDeserialization((object) r, DeserializeData);
+        reader.EnqueueDataDeserialization(r, DeserializeData);
       return r;
     }
 
     private static void DeserializeData(object obj, BlobReader reader)
     {
-      BlackDeathConfig blackDeathConfig = (BlackDeathConfig) obj;
-      blackDeathConfig.LoadedSaveVersion = reader.ReadInt();
+      ((BlackDeathConfig) obj).LoadedSaveVersion = reader.ReadInt();
     }
 
     public int LoadedSaveVersion { get; set; }

@@ -38,22 +38,22 @@ namespace BlackDeathMod
         bool poorSanitation = false;
         
         // A need the settlement does not have counts as met, so it can never set poorSanitation.
-        PopNeed foodNeed = settlement.AllNeeds.FirstOrDefault((Func<PopNeed, bool>) (need => need.Proto.Id == IdsCore.PopNeeds.Food));
+        PopNeed foodNeed = settlement.AllNeeds.FirstOrDefault(need => need.Proto.Id == IdsCore.PopNeeds.Food);
         if (foodNeed != null && foodNeed.PercentSatisfiedLastMonth < 50.Percent())
           poorSanitation = true;
         
-        PopNeed waterNeed = settlement.AllNeeds.FirstOrDefault((Func<PopNeed, bool>) (need => need.Proto.Id == IdsCore.PopNeeds.WaterNeed));
+        PopNeed waterNeed = settlement.AllNeeds.FirstOrDefault(need => need.Proto.Id == IdsCore.PopNeeds.WaterNeed);
         if (!poorSanitation && waterNeed != null && waterNeed.PercentSatisfiedLastMonth < 50.Percent())
           poorSanitation = true;
         
-        PopNeed healthNeed = settlement.AllNeeds.FirstOrDefault((Func<PopNeed, bool>) (need => need.Proto.Id == IdsCore.PopNeeds.HealthCareNeed));
+        PopNeed healthNeed = settlement.AllNeeds.FirstOrDefault(need => need.Proto.Id == IdsCore.PopNeeds.HealthCareNeed);
         // Healthcare has a lower bar, 40%, than food and water, which use 50%.
         if (!poorSanitation && healthNeed != null && healthNeed.PercentSatisfiedLastMonth < 40.Percent())
           poorSanitation = true;
         
         // 满足任一条件就爆发疾病
         if (tooMuchLandfill || poorSanitation)
-          return (DiseaseProto) this._diseaseProto;
+          return this._diseaseProto;
       }
       return Option<DiseaseProto>.None;
     }
@@ -62,7 +62,7 @@ namespace BlackDeathMod
     {
       if (!writer.TryStartClassSerialization<BlackDeathDiseaseTrigger>(value))
         return;
-      writer.EnqueueDataSerialization((object) value, BlackDeathDiseaseTrigger.s_serializeDataDelayedAction);
+      writer.EnqueueDataSerialization(value, BlackDeathDiseaseTrigger.s_serializeDataDelayedAction);
     }
 
     protected virtual void SerializeData(BlobWriter writer)
@@ -77,17 +77,17 @@ namespace BlackDeathMod
     {
       BlackDeathDiseaseTrigger r;
       if (reader.TryStartClassDeserialization<BlackDeathDiseaseTrigger>(out r))
-        reader.EnqueueDataDeserialization((object) r, BlackDeathDiseaseTrigger.s_deserializeDataDelayedAction);
+        reader.EnqueueDataDeserialization(r, BlackDeathDiseaseTrigger.s_deserializeDataDelayedAction);
       return r;
     }
 
     protected virtual void DeserializeData(BlobReader reader)
     {
-      reader.SetField<BlackDeathDiseaseTrigger>(this, "_calendar", (object) reader.ReadGenericAs<ICalendar>());
-      reader.SetField<BlackDeathDiseaseTrigger>(this, "_diseaseProto", (object) reader.ReadGenericAs<BlackDeathDiseaseProto>());
+      reader.SetField<BlackDeathDiseaseTrigger>(this, "_calendar", reader.ReadGenericAs<ICalendar>());
+      reader.SetField<BlackDeathDiseaseTrigger>(this, "_diseaseProto", reader.ReadGenericAs<BlackDeathDiseaseProto>());
       // The fields are readonly, so they are set by name. Renaming _calendar, _diseaseProto or
       // _settlementsManager breaks loading.
-      reader.SetField<BlackDeathDiseaseTrigger>(this, "_settlementsManager", (object) SettlementsManager.Deserialize(reader));
+      reader.SetField<BlackDeathDiseaseTrigger>(this, "_settlementsManager", SettlementsManager.Deserialize(reader));
     }
 
     public BlackDeathDiseaseTrigger(BlackDeathDiseaseProto diseaseProto, SettlementsManager settlementsManager, ICalendar calendar)

@@ -111,7 +111,7 @@ namespace BlackDeathMod
     {
       if (!writer.TryStartClassSerialization<LimitMovementEdict>(value))
         return;
-      writer.EnqueueDataSerialization((object) value, (obj, w) => ((LimitMovementEdict)obj).SerializeData(w));
+      writer.EnqueueDataSerialization(value, (obj, w) => ((LimitMovementEdict)obj).SerializeData(w));
     }
 
     /// <summary>
@@ -126,7 +126,7 @@ namespace BlackDeathMod
     {
       LimitMovementEdict result;
       if (reader.TryStartClassDeserialization<LimitMovementEdict>(out result))
-        reader.EnqueueDataDeserialization((object) result, (obj2, r) => ((LimitMovementEdict)obj2).DeserializeData(r));
+        reader.EnqueueDataDeserialization(result, (obj2, r) => ((LimitMovementEdict)obj2).DeserializeData(r));
       return result;
     }
 
@@ -135,7 +135,7 @@ namespace BlackDeathMod
       base.DeserializeData(reader);
       // Loading skips the constructor, so the PropsDb comes from the loaded game and the modifiers
       // are built again. An edict saved while on puts them back on the loaded game's properties.
-      reader.SetField<LimitMovementEdict>(this, "m_propsDb", (object) reader.Resolver.Resolve<PropsDb>());
+      reader.SetField<LimitMovementEdict>(this, "m_propsDb", reader.Resolver.Resolve<PropsDb>());
       this.InitializeModifiers();
       if (this.IsActive)
         this.OnActiveChanged(true);

@@ -98,7 +98,7 @@ namespace BlackDeathMod
     {
       if (!writer.TryStartClassSerialization<UnityEffortEdict>(value))
         return;
-      writer.EnqueueDataSerialization((object) value, (obj, w) => ((UnityEffortEdict)obj).SerializeData(w));
+      writer.EnqueueDataSerialization(value, (obj, w) => ((UnityEffortEdict)obj).SerializeData(w));
     }
 
     /// <summary>
@@ -113,7 +113,7 @@ namespace BlackDeathMod
     {
       UnityEffortEdict result;
       if (reader.TryStartClassDeserialization<UnityEffortEdict>(out result))
-        reader.EnqueueDataDeserialization((object) result, (obj2, r) => ((UnityEffortEdict)obj2).DeserializeData(r));
+        reader.EnqueueDataDeserialization(result, (obj2, r) => ((UnityEffortEdict)obj2).DeserializeData(r));
       return result;
     }
 
@@ -122,7 +122,7 @@ namespace BlackDeathMod
       base.DeserializeData(reader);
       // Loading skips the constructor, so the PropsDb comes from the loaded game and the modifiers
       // are built again. An edict saved while on puts them back on the loaded game's properties.
-      reader.SetField<UnityEffortEdict>(this, "m_propsDb", (object) reader.Resolver.Resolve<PropsDb>());
+      reader.SetField<UnityEffortEdict>(this, "m_propsDb", reader.Resolver.Resolve<PropsDb>());
       this.InitializeModifiers();
       if (this.IsActive)
         this.OnActiveChanged(true);
