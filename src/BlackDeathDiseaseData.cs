@@ -28,9 +28,9 @@ namespace BlackDeathMod
 
       // 黑死病
       Proto.ID blackDeathId = new Proto.ID("BlackDeathDisease");
-      LocStr blackDeathName = Loc.Str(blackDeathId.Value.ToString() + "__name", "HSB", "高致命的瘟疫");
-      LocStr blackDeathDesc = Loc.Str(blackDeathId.Value.ToString() + "__desc", "HSB在城市中迅速传播，只有药物和医院才能控制它！", "在卫生条件差的环境中传播");
-      LocStr blackDeathReason = Loc.Str(blackDeathId.Value.ToString() + "__reason", "HSB爆发", "卫生条件太差");
+      LocStr blackDeathName = Loc.Str(blackDeathId.Value + "__name", "HSB", "高致命的瘟疫");
+      LocStr blackDeathDesc = Loc.Str(blackDeathId.Value + "__desc", "HSB在城市中迅速传播，只有药物和医院才能控制它！", "在卫生条件差的环境中传播");
+      LocStr blackDeathReason = Loc.Str(blackDeathId.Value + "__reason", "HSB爆发", "卫生条件太差");
       
       // The numbers are health penalty 15%, monthly mortality 0.8%, duration 4 months and minimum
       // distance traveled 20. This is the harshest of the three in penalty, mortality and
@@ -49,9 +49,9 @@ namespace BlackDeathMod
 
       // SARS - 严重急性呼吸综合征
       Proto.ID sarsId = new Proto.ID("SARS");
-      LocStr sarsName = Loc.Str(sarsId.Value.ToString() + "__name", "SRAS", "严重急性呼吸综合征");
-      LocStr sarsDesc = Loc.Str(sarsId.Value.ToString() + "__desc", "SRAS疫情爆发，需要呼吸机来治疗重症患者！", "通过飞沫传播的高传染性疾病");
-      LocStr sarsReason = Loc.Str(sarsId.Value.ToString() + "__reason", "SRAS爆发", "呼吸道传染");
+      LocStr sarsName = Loc.Str(sarsId.Value + "__name", "SRAS", "严重急性呼吸综合征");
+      LocStr sarsDesc = Loc.Str(sarsId.Value + "__desc", "SRAS疫情爆发，需要呼吸机来治疗重症患者！", "通过飞沫传播的高传染性疾病");
+      LocStr sarsReason = Loc.Str(sarsId.Value + "__reason", "SRAS爆发", "呼吸道传染");
       
       // These numbers sit between the other two diseases: 12% penalty, 0.6% monthly mortality and
       // 3 months.
@@ -69,9 +69,9 @@ namespace BlackDeathMod
 
       // COVID-19 - 新型冠状病毒（最温和）
       Proto.ID covid19Id = new Proto.ID("COVID19");
-      LocStr covid19Name = Loc.Str(covid19Id.Value.ToString() + "__name", "COVD病毒", "新型冠状病毒感染");
-      LocStr covid19Desc = Loc.Str(covid19Id.Value.ToString() + "__desc", "COVD疫情爆发，需要口罩和疫苗来预防和治疗！", "高传染性的呼吸道疾病");
-      LocStr covid19Reason = Loc.Str(covid19Id.Value.ToString() + "__reason", "COVD爆发", "全球大流行");
+      LocStr covid19Name = Loc.Str(covid19Id.Value + "__name", "COVD病毒", "新型冠状病毒感染");
+      LocStr covid19Desc = Loc.Str(covid19Id.Value + "__desc", "COVD疫情爆发，需要口罩和疫苗来预防和治疗！", "高传染性的呼吸道疾病");
+      LocStr covid19Reason = Loc.Str(covid19Id.Value + "__reason", "COVD爆发", "全球大流行");
       
       // This is the mildest disease in penalty, mortality and duration (10%, 0.4%, 2 months). Its
       // minimum distance traveled, 25, is the largest of the three.
